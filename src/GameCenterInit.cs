@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class GameCenterInit : MonoBehaviour {
+
+    void Awake () {
+    }
+}
