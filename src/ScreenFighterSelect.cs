@@ -59,7 +59,7 @@ public class ScreenFighterSelect : MonoBehaviour
 	/// Labels for upgrade analytics events. The order must match the stat indices used by
 	/// statsArray and statCosts.
 	/// </summary>
-	private readonly string[] statNames = new string[] {"Endurance","Health","Regeneration","Bleed","Armor","Weapon","Crit Chance","Breath Breaker"};
+	private readonly string[] statNames = new string[] {"Health","Regeneration","Endurance","Weapon","Armor","Crit Chance","Bleed"};
 	
 	void Awake ()
 	{

@@ -33,6 +33,7 @@ public class TestAds : MonoBehaviour
     private void Start()
     {
         charText.text = "Загрузка данных..\n";
+        LANRIDORCloud.FetchBook(bookId, OnLoad);
     }
 
     void OnEnable()
@@ -44,7 +45,7 @@ public class TestAds : MonoBehaviour
         GBNHZinit.AddOnLoadListener(OnAdsLoad);
     }
 
-    void OnDesable()
+    void OnDisable()
     {
         GBNHZinit.RemoveOnLoadListener(OnAdsLoad);
     }
