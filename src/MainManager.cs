@@ -146,10 +146,12 @@ public class MainManager : MonoBehaviour
 
 			case GameProcess.Replay:
 			case GameProcess.GameToMenu:
-				Time.timeScale = 1;
 				PauseManager pause = FindObjectOfType<PauseManager>();
 				if (pause != null)
 					pause.SetPause(false);
+				// An alert still showing runs its handler as the battle screen goes off, while the fighters stand.
+				screenBattleGUI.SetActive(false);
+				Time.timeScale = 1;
 				RemoveFighters();
 				GoToScreen(process == GameProcess.Replay ? screenBattleGUI : screenMM);
 				break;
