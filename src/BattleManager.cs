@@ -129,6 +129,7 @@ public class BattleManager : MonoBehaviour
 	/// </summary>
 	public void StartIntro(string playerName, string enemyName)
 	{
+		playerFinishedIntro = enemyFinishedIntro = cameraFinishedIntro = false;
 		allControls.SetActive(false);
 		topPanel.SetActive(false);
 

@@ -93,16 +93,17 @@ public class MainManager : MonoBehaviour
 		SoundManager.Instance.StopSound(battle ? SoundManager.Instance.musicMenu : SoundManager.Instance.musicGame);
 		SoundManager.Instance.PlaySoundIfNotPlaying(battle ? SoundManager.Instance.musicGame : SoundManager.Instance.musicMenu);
 
-		if (target == screenMM)
+		if (target == screenMM || target == screenFighters)
 		{
-			// The main menu always shows the selected fighter in its saved skin.
+			// The main menu and the shop show the selected fighter in its saved skin.
 			int id = FightersManager.Instance.selectedFighter;
 			FightersManager.Instance.displayedSkin = PlayerPrefs.GetInt("SelectedSkinFor_" + id);
 			FightersManager.Instance.displayedFighter = id;
-			CamMoveTo(camPointMenu);
+			if (target == screenMM)
+				CamMoveTo(camPointMenu);
+			else
+				GBNHZshow.Show("shop");
 		}
-		else if (target == screenFighters)
-			GBNHZshow.Show("shop");
 		else if (target == screenDifficulty)
 		{
 			var chars = AFConfigData.config.characters;

@@ -360,6 +360,7 @@ namespace Adman {
     public void Resume() {
       if (null != source) {
         ChangeState(AdmanState.PlaybackResumed);
+        ChangeState(AdmanState.Playing);
         source.UnPause();
         TogglePlaybackImage(AdmanState.Playing);
         StartPlayProgressUpdater();

@@ -95,7 +95,7 @@ namespace Adman
                 yield return null;
             }
             // Stopped by itself (not paused, stopped or reset): the clip reached its end.
-            if (id == run && (lastState == AdmanState.Playing || lastState == AdmanState.PlaybackResumed))
+            if (id == run && lastState == AdmanState.Playing)
             {
                 positionValue = source.clip.length;
                 SendQuartiles();
