@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using System.Xml;
 using UnityEngine;
 
 namespace Adman
@@ -42,7 +41,8 @@ namespace Adman
         }
     }
 
-    public class MailruSource : AdmanSource
+    // The second source: the same kind of VAST document from the second ad address.
+    public class MailruSource : DalrarelSource
     {
         private static readonly string Tag = "MailruSource";
 
@@ -61,11 +61,7 @@ namespace Adman
                 SetCookie(www);
                 try
                 {
-                    XmlDocument doc = new XmlDocument();
-                    doc.LoadXml(www.text);
-                    XmlAdData xmlAdData = new XmlAdData();
-                    VastXml.ForElementInXml(doc, xmlAdData);
-                    Success(VastXml.ParseXmlAdData(xmlAdData));
+                    Success(ParseXml(www.text));
                 }
                 catch (Exception e)
                 {

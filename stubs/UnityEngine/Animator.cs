@@ -53,7 +53,6 @@ namespace UnityEngine
         public void SetBool(string name, bool value) { values[name] = value ? 1 : 0; }
         public bool GetBool(string name) { return Get(name) != 0; }
         public void SetInteger(string name, int value) { values[name] = value; }
-        public int GetInteger(string name) { return (int)Get(name); }
         public void SetTrigger(string name) { triggers.Add(name); }
 
         public void Play(string stateName)

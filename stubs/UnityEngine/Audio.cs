@@ -3,7 +3,7 @@ using System;
 
 namespace UnityEngine
 {
-    public enum AudioType { UNKNOWN = 0, MPEG = 13, OGGVORBIS = 14, WAV = 20 }
+    public enum AudioType { MPEG = 13, OGGVORBIS = 14, WAV = 20 }
 
     public sealed class AudioClip : Object
     {

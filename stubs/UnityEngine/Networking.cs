@@ -59,8 +59,6 @@ namespace UnityEngine
         }
         static int BigEndian(byte[] b, int i) { return b[i] << 24 | b[i + 1] << 16 | b[i + 2] << 8 | b[i + 3]; }
 
-        public AudioClip GetAudioClip(bool threeD) { return GetAudioClip(threeD, false, AudioType.UNKNOWN); }
-        public AudioClip GetAudioClip(bool threeD, bool stream) { return GetAudioClip(threeD, stream, AudioType.UNKNOWN); }
         // The length comes from a RIFF/WAVE header; other data gives null.
         public AudioClip GetAudioClip(bool threeD, bool stream, AudioType audioType)
         {
