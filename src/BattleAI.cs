@@ -463,10 +463,11 @@ public class BattleAI : MonoBehaviour
         {
             if(!readyForAction || isHit)
             {
-                // A player stance change interrupts the wait and forces the next step.
+                // A player stance change interrupts the wait and forces the next step, but not
+                // while control waits for both fighters to be idle (after a hit or a broken block).
                 yield return new WaitUntil(() => (readyForAction && !isHit) || playerStanceNotification);
 
-                if (playerStanceNotification)
+                if (playerStanceNotification && !mustEnableControlsWhenBothAreIdle)
                 {
                     readyForAction = true;
                 }

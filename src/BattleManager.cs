@@ -443,6 +443,7 @@ public class BattleManager : MonoBehaviour
 	/// </summary>
 	IEnumerator LockAllButtons(float sec)
 	{
+		allButtonsDisabledTime = 0;
 		yield return new WaitForEndOfFrame();
 		do
 		{

@@ -49,9 +49,11 @@ public class BlinkerScript : MonoBehaviour
 
     void Update()
     {
-        // Update must not divide by a near-zero halfBlinkTime.
+        // Update must not divide by a near-zero halfBlinkTime; on a later enable, when Start does not
+        // run again, the call and hiding happen here.
         if (totalBlinkTime < 0.001f)
         {
+            Start();
             return;
         }
         if (timer < halfBlinkTime)

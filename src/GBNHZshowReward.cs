@@ -41,9 +41,9 @@ public class GBNHZshowReward : MonoBehaviour
         HZIncentivizedAd.AdDisplayListener dr = new HZIncentivizedAd.AdDisplayListener((string adState, string adTag) =>
         {
             if (adState.Equals("show")) { PauseOn(); }
-            // The reward is granted on every hide, with no check that the video was watched to the
-            // end.
-            if (adState.Equals("hide")) { PauseOff(); GetReward(); }
+            // The reward is granted only when the video was watched to the end.
+            if (adState.Equals("hide")) { PauseOff(); }
+            if (adState.Equals("incentivized_result_complete")) { GetReward(); }
             if (adState.Equals("click")) { }
             if (adState.Equals("failed")) { }
             if (adState.Equals("available")) {  }

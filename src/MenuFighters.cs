@@ -99,8 +99,8 @@ public class MenuFighters : MonoBehaviour
 
 	public void ShowFighter(int index, int skinId)
 	{
-		currentFighter = index;
 		HideAll ();
+		currentFighter = index;
 		actualModels [index].GetComponent <SkinAddress>().FindSkin (skinId).SetActive (true);
 	}
 }

@@ -30,6 +30,9 @@ public class WinsIndicator : MonoBehaviour
 
 	public bool IsWin ()
 	{
+		if (image == null)
+			image = GetComponent<Image> ();
+
 		// True only while the win sprite is shown.
 		return image.sprite == win;
 	}

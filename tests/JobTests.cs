@@ -380,6 +380,10 @@ public class JobTests : IClassFixture<WebServer>
 		R("click Hire");
 		R("click Reward");
 		Assert.True(On("RewardLoading"));
+		var closedEarly = (HZIncentivizedAd.AdDisplayListener)typeof(HZIncentivizedAd).GetField("listener", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+		closedEarly("show", "default");
+		closedEarly("hide", "default");
+		Assert.Equal((500, 1f), (MM.money, Time.timeScale));
 		Assert.Contains("not interactable", R("click Reward"));
 		string log = R("wait 2");
 		Assert.Contains("Ads: rewarded video shown", log);
@@ -471,8 +475,10 @@ public class JobTests : IClassFixture<WebServer>
 		Assert.InRange(Find("Blinker").GetComponent<Image>().color.a, 0.1f, 0.9f);
 		Frames(0.5f);
 		Assert.False(On("Blinker"));
+		var blinker = UnityEngine.Object.FindObjectOfType<ScreenFirstLaunch>().blinker;
+		blinker.GetComponent<BlinkerScript>().totalBlinkTime = 0;
 		R("click PrevFighter");
-		Frames(0.6f);
+		Assert.Equal(("Brawler", false), (T("FirstFighterName"), blinker.activeSelf));
 		R("click Accept");
 		R("click TabStats");
 		Assert.Equal(new[] { "TabOff", "TabOn", "TabOff" }, Find("Tabs").GetComponentsInChildren<Image>().Select(i => i.sprite.name));
@@ -525,6 +531,11 @@ public class JobTests : IClassFixture<WebServer>
 		Assert.Contains("Облако доступно", text);
 		Assert.Contains("0 - Anna (24) <color=red>150</color>", text);
 		var screen = UnityEngine.Object.FindObjectOfType<TestAds>();
+		var listeners = typeof(GBNHZinit).GetField("cbOnLoad", BindingFlags.NonPublic | BindingFlags.Static);
+		int count = ((Delegate)listeners.GetValue(null)).GetInvocationList().Length;
+		screen.gameObject.SetActive(false);
+		screen.gameObject.SetActive(true);
+		Assert.Equal(count, ((Delegate)listeners.GetValue(null)).GetInvocationList().Length);
 		R("click Restart");
 		Assert.False(screen);
 		Assert.True(Until(() => !On("LoadingPanel") && T("CharText").Contains("2 - Clara (27) <color=red>130</color>")));
@@ -577,6 +588,7 @@ public class JobTests : IClassFixture<WebServer>
 		FightersManager.Instance.displayedSkin = 2;
 		FightersManager.Instance.displayedFighter = 2;
 		Assert.Equal(new[] { "NinjaCrimson(Clone)" }, Shown(MenuFighters.Instance));
+		Assert.Equal(2, MenuFighters.Instance.currentFighter);
 	}
 
 	[Fact] // K.O. by a hit each way, a time out is a draw that counts for no one, a bleed death, and two round wins end the battle.
@@ -627,6 +639,26 @@ public class JobTests : IClassFixture<WebServer>
 		R("press Block");
 		Frames(0.3f);
 		Assert.True(BattleP1.Instance.blockActive);
+	}
+
+	[Fact] // A timed lock after an interrupted one counts its own time; a stance change during the AI's hit reaction gives the AI no control.
+	public void Battle_LockTimeAndHitReaction()
+	{
+		Fight();
+		R("click StanceUpper");
+		Frames(0.4f);
+		BM.DisableAllButtons();
+		Frames(0.2f);
+		BM.EnableAllButtons();
+		R("click StanceNormal");
+		Frames(0.3f);
+		Assert.False(BM.btnAttackStandart.interactable);
+		var ai = BattleAI.Instance;
+		Assert.True(Wait(() => ai.blockActive && RoundOn()));
+		BM.EnemyGetHit(false, out _);
+		R("click StanceLower");
+		Frames(0.1f);
+		Assert.True(ai.isHit && !ai.readyForAction);
 	}
 
 	[Fact] // The battle's end credits win_N or lose_N of the money sheet; MaxDifficulty rises only on a win at the highest unlocked level.

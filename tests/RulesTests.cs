@@ -1,6 +1,8 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using Adman;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
@@ -35,11 +37,14 @@ public class RulesTests : IClassFixture<WebServer>
 		Assert.True(Until(() => loaded));
 	}
 
-	static WebServer Second(string file, string text)
+	static WebServer Second(params (string file, string text)[] files)
 	{
 		var dir = Directory.CreateTempSubdirectory("www").FullName;
-		Directory.CreateDirectory(Path.GetDirectoryName(Path.Combine(dir, file)));
-		File.WriteAllText(Path.Combine(dir, file), text);
+		foreach (var (file, text) in files)
+		{
+			Directory.CreateDirectory(Path.GetDirectoryName(Path.Combine(dir, file)));
+			File.WriteAllText(Path.Combine(dir, file), text);
+		}
 		return new WebServer(8081, dir);
 	}
 
@@ -135,7 +140,7 @@ public class RulesTests : IClassFixture<WebServer>
 		Clean();
 		var book = JObject.Parse(Www("cloud/balance.json"));
 		book["ads"] = JArray.Parse("[{name:'interval',rate:5,delay:7},{name:'bonus',rate:4,delay:2.5,delayBetweenLastAd:9}]");
-		using (Second("cloud/balance.json", book.ToString()))
+		using (Second(("cloud/balance.json", book.ToString())))
 			Scene("http://127.0.0.1:8081/cloud/");
 		Assert.Equal(5, GBNHZinit.GetRate("interval"));
 		Assert.Equal(7f, GBNHZinit.GetDelay("interval"));
@@ -366,7 +371,7 @@ public class RulesTests : IClassFixture<WebServer>
 		Clean();
 		AdmanConst.MailruAdDomain = "127.0.0.1:8081";
 		var parent = new GameObject("adman").AddComponent<Runner>();
-		using (Second("vast/2000.xml", Www("web/1000.xml")))
+		using (Second(("vast/2000.xml", Www("web/1000.xml"))))
 		{
 			var ad = new Adman.Adman(parent, new AdmanId(2000));
 			string log = Capture(() => { ad.Prepare(); Until(() => ad.GetState() == AdmanState.ReadyForPlayback); });
@@ -377,6 +382,43 @@ public class RulesTests : IClassFixture<WebServer>
 			ad = new Adman.Adman(parent, new AdmanId(3000));
 			ad.Prepare();
 			Assert.True(Until(() => ad.GetState() == AdmanState.MissingAd));
+		}
+	}
+
+	[Fact] // Ready without a banner, and when the banner fails after the audio; a sound that gives no clip is fetched once and the ad is missing; a second Prepare prepares once.
+	public void Adman_LoadOutcomes()
+	{
+		Clean();
+		AdmanConst.MailruAdDomain = "127.0.0.1:8081";
+		var hold = new TcpListener(IPAddress.Loopback, 0);
+		hold.Start();
+		string xml = Www("web/1000.xml");
+		using (Second(("vast/1.xml", xml.Replace("width=\"640\"", "width=\"300\"")), ("vast/3.xml", xml.Replace("web/ad.wav", "web/track")), ("vast/4.xml", xml),
+			("vast/2.xml", xml.Replace("localhost:8080/web/banner.png", "127.0.0.1:" + ((IPEndPoint)hold.LocalEndpoint).Port + "/banner.png"))))
+		{
+			var parents = new Runner[5];
+			Adman.Adman Ad(int id) { return new Adman.Adman(parents[id] = new GameObject("adman").AddComponent<Runner>(), new AdmanId(id)); }
+			var ad = Ad(1);
+			ad.Prepare();
+			Assert.True(Until(() => ad.GetState() == AdmanState.ReadyForPlayback));
+			ad = Ad(2);
+			ad.Prepare();
+			Assert.True(Until(() => parents[2].GetComponent<AudioSource>()?.clip != null));
+			Assert.Equal(AdmanState.FetchingInfo, ad.GetState());
+			hold.Stop();
+			Assert.True(Until(() => ad.GetState() == AdmanState.ReadyForPlayback));
+			ad = Ad(3);
+			string log = Capture(() => { ad.Prepare(); Until(() => ad.GetState() == AdmanState.MissingAd); Frames(0.5f); });
+			Assert.Equal((AdmanState.MissingAd, 1), (ad.GetState(), Count(log, "Start downloading")));
+			ad = Ad(4);
+			ad.Prepare();
+			Assert.True(Until(() => ad.GetState() == AdmanState.ReadyForPlayback));
+			int prepared = 0;
+			ad.OnPrepared += () => prepared++;
+			ad.Prepare();
+			Assert.True(Until(() => ad.CanShowBanner() && parents[4].GetComponent<AudioSource>().clip != null));
+			Frames(0.2f);
+			Assert.Equal((AdmanState.ReadyForPlayback, 1), (ad.GetState(), prepared));
 		}
 	}
 }

@@ -140,8 +140,8 @@ namespace Adman {
             Debug.Log(Tag + "Load banner image success");
             image = el.texture;
             imageLoaded = LOADED;
-            // Prepared fires from whichever download finishes last: here when the audio has
-            // already loaded, otherwise from PrepareAudio once the clip exists.
+            // Prepared fires from whichever download finishes last, loaded or failed: here when the
+            // audio has already loaded, otherwise from PrepareAudio once the clip exists.
             if (mediaLoaded == LOADED) {
               Prepared();
             }
@@ -152,8 +152,17 @@ namespace Adman {
           loader.OnFail += delegate(string msg) {
             imageLoaded = ERROR;
             Debug.Log(String.Format("{0}, {1}", Tag, msg));
+            if (mediaLoaded == LOADED) {
+              Prepared();
+            }
+            if (mediaLoaded == ERROR) {
+              ChangeState(AdmanState.MissingAd);
+            }
           };
           loader.Get(data.banner.src);
+        } else {
+          // An ad without a banner has no image to wait for.
+          imageLoaded = ERROR;
         }
       };
       sources[i].OnFail += delegate(string msg) {
@@ -216,13 +225,17 @@ namespace Adman {
           Prepared();
         }
       } else {
-        if (dotPos == -1) {
+        if (dotPos == -1 && data.sound.src.IndexOf(".mp3") > -1) {
           // When an MP3 clip could not be built, the same address is retried once with an .ogg
           // extension; the retry always finds ".ogg" in the address, so it cannot loop again.
           data.sound.src = data.sound.src.Replace(".mp3", ".ogg");
           PreparePlayer();
-        } else if (imageLoaded == LOADED || imageLoaded == ERROR) {
-          ChangeState(AdmanState.MissingAd);
+        } else {
+          // No clip: the ad is missing, here or when the banner attempt ends.
+          mediaLoaded = ERROR;
+          if (imageLoaded == LOADED || imageLoaded == ERROR) {
+            ChangeState(AdmanState.MissingAd);
+          }
         }
       }
     }
@@ -309,8 +322,8 @@ namespace Adman {
         throw new Exception("Invalid state for prepare");
       }
 
-      // Reset clears the previous ad's clip, data, statistics and banner before the new request
-      // starts, so nothing left over from the old ad is shown.
+      // Reset clears the previous ad's clip, data, load flags, statistics and banner before the new
+      // request starts, so nothing left over from the old ad is shown.
       Reset();
       ChangeState(AdmanState.FetchingInfo);
       Request(0);
@@ -430,7 +443,9 @@ namespace Adman {
       }
 
       data = null;
-      stat = null;
+      stat = new AdmanStat(parent);
+      mediaLoaded = INIT_STATE;
+      imageLoaded = INIT_STATE;
       positionValue = 0;
 
       image = null;

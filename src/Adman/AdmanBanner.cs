@@ -62,9 +62,12 @@ namespace Adman
                 StateChanged(state);
         }
 
-        // Raises StatEventReached with each tracking address of the event.
+        // Raises StatEventReached with each tracking address of the event; an ad without
+        // statistics settings has none.
         protected void SendStatEvent(string name)
         {
+            if (data.stat == null)
+                return;
             foreach (string url in data.stat.Get(name))
                 if (StatEventReached != null)
                     StatEventReached(url);

@@ -1,4 +1,5 @@
-// Stand-in for the ad-mediation SDK's plug-in: no network; an ad "shows" at once, is printed and reports show, then hide.
+// Stand-in for the ad-mediation SDK's plug-in: no network; an ad "shows" at once, is printed and reports show, then hide
+// (a rewarded video, watched to its end, reports incentivized_result_complete before hide).
 using System;
 
 namespace Heyzap
@@ -51,6 +52,7 @@ namespace Heyzap
             available = false;
             Console.WriteLine("Ads: rewarded video shown");
             listener?.Invoke("show", "default");
+            listener?.Invoke("incentivized_result_complete", "default");
             listener?.Invoke("hide", "default");
         }
     }
