@@ -331,21 +331,21 @@ public class BattleAI : MonoBehaviour
 
         SoundManager.Instance.PlaySound((isHeavyAttack ? SoundManager.Instance.enemySound.SuperAttack() : SoundManager.Instance.enemySound.NormalAttack()), SoundManager.Instance.enemyVolume);
 
-        bool isTutorial;
+        bool survived;
 
         // A block only stops an attack from the same stance; otherwise the player is hit.
         if (BattleManager.Instance.AreWeInTheSameStance() && BattleManager.Instance.IsPlayerBlocking())
         {
-            BattleManager.Instance.PlayerBreakBlock(isHeavyAttack, out isTutorial);
+            BattleManager.Instance.PlayerBreakBlock(isHeavyAttack, out survived);
 
             playerIsIdle = false;
             mustEnableControlsWhenBothAreIdle = true;
         }
         else
         {
-            BattleManager.Instance.PlayerGetHit(isHeavyAttack, out isTutorial);
+            BattleManager.Instance.PlayerGetHit(isHeavyAttack, out survived);
 
-            if (isTutorial)
+            if (survived)
             {
                 mustEnableControlsWhenBothAreIdle = true;
             }

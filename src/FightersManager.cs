@@ -39,7 +39,7 @@ public class FightersManager : MonoBehaviour{
 	public int selectedFighter;
 	public int displayedSkin;
 
-	private int _dFighter;
+	private int _displayedFighter;
 
 	public static FightersManager Instance{
 		get{
@@ -53,9 +53,9 @@ public class FightersManager : MonoBehaviour{
 	}
 
 	public int displayedFighter{
-		get{ return _dFighter; }
+		get{ return _displayedFighter; }
 		set{
-			_dFighter = value;
+			_displayedFighter = value;
 
 			MenuFighters.Instance.ShowFighter(value, displayedSkin);
 		

@@ -260,8 +260,8 @@ public class GBNHZshow : MonoBehaviour
                 {
                     // Reward button k stays visible only while the "reward" + k event has a
                     // non-zero rate.
-                    bool rate = GBNHZinit.GetRate("reward" + btn.rewardType) != 0;
-                    go.SetActive(GBNHZinit.IsAdsEnabled() ? rate : false);
+                    bool hasRate = GBNHZinit.GetRate("reward" + btn.rewardType) != 0;
+                    go.SetActive(GBNHZinit.IsAdsEnabled() ? hasRate : false);
                 }
                 else
                 {

@@ -17,9 +17,9 @@ public class LANRIDORFlurryAdapter : MonoBehaviour {
 public class LANRIDORFlurryAdapterAdapter : MonoBehaviour{
 
 	public void pSetEventStr(string str){
-		LANRIDORFlurryAdapter mapper = FindObjectOfType<LANRIDORFlurryAdapter>();
-		if (mapper != null) {
-			mapper.pSetEventStr(str);
+		LANRIDORFlurryAdapter adapter = FindObjectOfType<LANRIDORFlurryAdapter>();
+		if (adapter != null) {
+			adapter.pSetEventStr(str);
 		} else {
 			LANRIDORFlurry.Instance.pSetEventStr(str);
 		}

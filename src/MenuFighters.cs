@@ -45,10 +45,10 @@ public class MenuFighters : MonoBehaviour
 
 			moveOv.Init (chars [ k ], true);
 
-			var skinData = actualModels[k].AddComponent <SkinAddress>();
+			var skinAddress = actualModels[k].AddComponent <SkinAddress>();
 
 			// Skin id 0 is the base model itself; skins get ids from 1.
-			skinData.DefineSkin (0, null);
+			skinAddress.DefineSkin (0, null);
 
 			// Skins are built only if a side able to use this character allows skins; HideAll
 			// repeats this check.
@@ -64,9 +64,9 @@ public class MenuFighters : MonoBehaviour
 
 				skinMoveOv.Init (chars [k], false);
 
-				var skinSkinAddr = appliedSkin.AddComponent <SkinAddress>();
+				var appliedSkinAddress = appliedSkin.AddComponent <SkinAddress>();
 
-				skinData.links.Add (skinSkinAddr.DefineSkin (j+1, actualModels[k]));
+				skinAddress.links.Add (appliedSkinAddress.DefineSkin (j+1, actualModels[k]));
 			}
 
 		}
