@@ -704,7 +704,7 @@ public class BattleManager : MonoBehaviour
 	{
 		// Returns the first StanceType value in Enum.GetValues order that is neither None nor the
 		// AI's current stance.
-		return ((StanceType[])System.Enum.GetValues(typeof(StanceType))).Cast<StanceType>().First(stance => stance != StanceType.None && stance != BattleAI.Instance.currentStance);
+		return System.Enum.GetValues(typeof(StanceType)).Cast<StanceType>().First(stance => stance != StanceType.None && stance != BattleAI.Instance.currentStance);
 	}
 
 	public StanceType FreeStance()
@@ -712,7 +712,7 @@ public class BattleManager : MonoBehaviour
 		// If both fighters share a stance, either of the two other stances can be returned;
 		// otherwise the third one is. Since Upper, Normal and Lower are all different from None, a
 		// match always exists and First does not throw.
-		return ((StanceType[])System.Enum.GetValues(typeof(StanceType))).Cast<StanceType>().First(stance => stance != StanceType.None && stance != BattleP1.Instance.currentStance && stance != BattleAI.Instance.currentStance);
+		return System.Enum.GetValues(typeof(StanceType)).Cast<StanceType>().First(stance => stance != StanceType.None && stance != BattleP1.Instance.currentStance && stance != BattleAI.Instance.currentStance);
 	}
 
 	public void LowStaminaAlert()

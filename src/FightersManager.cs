@@ -123,7 +123,7 @@ public class FightersManager : MonoBehaviour{
 			// These fields are written to the shared config entry before the owned copy below is
 			// made, so the copy carries them.
 			characterDefault.myName = info.name;
-			characterDefault.myStats = (Stats)info.startStatsCode;
+			characterDefault.myStats = info.startStatsCode;
 			characterDefault.price = info.price;
 
 			// Keys use the list index, so reordering characters shifts saved ownership and stats
@@ -134,7 +134,7 @@ public class FightersManager : MonoBehaviour{
 
 			// Saved stats replace the start stats only for owned fighters.
 			if(AFConfigData.config.ownedCharacters[i] != null && PlayerPrefs.HasKey("Fighter_"+i+"_stats")){
-				AFConfigData.config.ownedCharacters[i].myStats = (Stats)PlayerPrefs.GetInt("Fighter_"+i+"_stats");
+				AFConfigData.config.ownedCharacters[i].myStats = PlayerPrefs.GetInt("Fighter_"+i+"_stats");
 			}
 		}
 	}

@@ -43,7 +43,7 @@ public class LocationsManager : MonoBehaviour {
 		for(int i = 0; i < ownedLocations.Length; i++){
 			// A missing key defaults to 0, which means not owned.
 			ownedLocations[i] = PlayerPrefs.GetInt("Location_"+i+"_owned", 0) == 1;
-			config.locations[i].model = Instantiate(config.locations[i].prefab, transform, false) as GameObject;
+			config.locations[i].model = Instantiate(config.locations[i].prefab, transform, false);
 		}
 		if(AFConfigData.config.locationsAreAlsoScenes){
 			// Build index 0 is skipped. Location i uses scene build index i + 1.

@@ -39,7 +39,7 @@ public class MenuFighters : MonoBehaviour
 			if (!chars [k].isPlayable && !chars [k].isOpponentable)
 				continue;
 
-			actualModels [k] = Instantiate (chars [k].modelPrefab, transform, false) as GameObject;
+			actualModels [k] = Instantiate (chars [k].modelPrefab, transform, false);
 
 			var moveOv = actualModels[k].AddComponent <AFMoveOverride>();
 
@@ -58,7 +58,7 @@ public class MenuFighters : MonoBehaviour
 
 			for (int j = 0; j < chars[k].skins.Count; j++)
 			{
-				var appliedSkin = Instantiate(chars [k].skins[j], transform, false) as GameObject;
+				var appliedSkin = Instantiate(chars [k].skins[j], transform, false);
 
 				var skinMoveOv = appliedSkin.AddComponent <AFMoveOverride>();
 

@@ -34,7 +34,7 @@ namespace Adman
                 // throws here.
                 for (int i = 0; i < items.list.Count; i++)
                 {
-                    JSONObject item = (JSONObject) items.list[i];
+                    JSONObject item = items.list[i];
 
                     string type = item.GetField(AdmanConst.KEY_TYPE).str;
                     // When several items share a type, the last one wins for text and sound.
@@ -71,7 +71,7 @@ namespace Adman
                 JSONObject stats = data.GetField(AdmanConst.KEY_STATS);
                 for (int i = 0; i < stats.list.Count; i++)
                 {
-                    JSONObject stat = (JSONObject) stats.list[i];
+                    JSONObject stat = stats.list[i];
                     statData.Append(
                         stat.GetField(AdmanConst.KEY_TYPE).str,
                         stat.GetField(AdmanConst.KEY_URL).str);
