@@ -25,12 +25,9 @@ public class BattleFighters : MonoBehaviour
         GameObject playerModel = Instantiate(playerSkin == 0 ? playerData.modelPrefab : playerData.skins[playerSkin-1], transform, false);
         GameObject aiModel = Instantiate(aiSkin == 0 ? aiData.modelPrefab : aiData.skins[aiSkin-1], transform, false);
 
-        Vector3 plPos = Vector3.zero;
         // The player sits at the origin facing -Z, toward the AI.
-        Quaternion plRot = Quaternion.Euler(0, 180, 0);
-
-        playerModel.transform.localPosition = plPos;
-        playerModel.transform.localRotation = plRot;
+        playerModel.transform.localPosition = Vector3.zero;
+        playerModel.transform.localRotation = Quaternion.Euler(0, 180, 0);
 
         if(playerData.isOverrideFollow)
         {
@@ -42,11 +39,8 @@ public class BattleFighters : MonoBehaviour
 
         // The AI stands on -Z at the sum of both fight distances, facing +Z: distances 1.5 and 1.2
         // give z = -2.7.
-        Vector3 aiPos = Vector3.back * (playerData.fightDistance + aiData.fightDistance);
-        Quaternion aiRot = Quaternion.identity;
-        
-        aiModel.transform.localPosition = aiPos;
-        aiModel.transform.localRotation = aiRot;
+        aiModel.transform.localPosition = Vector3.back * (playerData.fightDistance + aiData.fightDistance);
+        aiModel.transform.localRotation = Quaternion.identity;
 
         playerModel.AddComponent<BattleP1>();
         // When the model is active, BattleAI.OnEnable runs during AddComponent and reads its

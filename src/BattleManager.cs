@@ -139,11 +139,8 @@ public class BattleManager : MonoBehaviour
 		BattleP1.Instance.PlayEmotion();
 		BattleAI.Instance.PlayEmotion();
 
-		int npcTauntId = 0;
-		int enemyTauntId = 0;
-
-		BattleP1.Instance.GetAnimator().SetInteger ("tauntID", npcTauntId);
-		BattleAI.Instance.GetAnimator ().SetInteger ("tauntID", enemyTauntId);
+		BattleP1.Instance.GetAnimator().SetInteger ("tauntID", 0);
+		BattleAI.Instance.GetAnimator ().SetInteger ("tauntID", 0);
 
 		Camera.main.GetComponent<CameraIntro>().enabled = true;
 	}
@@ -685,14 +682,12 @@ public class BattleManager : MonoBehaviour
 	/// </summary>
 	public float AnimSpeedForPlayerHit()
 	{
-		float speed = 1f;
-		return speed;
+		return 1f;
 	}
 
 	public float AnimSpeedForAiHit()
 	{
-		float speed = 1f;
-		return speed;
+		return 1f;
 	}
 
 	public StanceType PlayerStance()

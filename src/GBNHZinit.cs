@@ -485,7 +485,6 @@ public class GBNHZinit : MonoBehaviour
             MainParams[] main = LANRIDORCloud.ReadSheet<GBNHZinit.MainParams>(cloudId, "mainparams");
             if (main != null)
             {
-                DateTime now = DateTime.Now;
                 foreach(MainParams p in main)
                 {
                     // Only the row whose id exactly matches this app's bundle identifier is used;

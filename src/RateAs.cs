@@ -28,9 +28,8 @@ public class RateAs : MonoBehaviour {
 	}
 
 	string GetEmail(){
-		string address = string.Empty;
 		// Same normalization as BtnUrl, so the case keys are lowercase with no spaces.
-		address = Application.companyName.ToLower ().Trim ().Replace (" ", string.Empty);
+		string address = Application.companyName.ToLower ().Trim ().Replace (" ", string.Empty);
 		switch (address) {
 		case "dravario":
 			address = "contact@studio01.example";
@@ -148,7 +147,7 @@ public class RateAs : MonoBehaviour {
 		}
 		// Checks the raw company name, not the normalized one, so only exactly "ValnoNix" reaches
 		// the Amazon page, whatever n is.
-		if (Application.companyName != "ValnoNix" && Application.companyName != "ValnoNix") {
+		if (Application.companyName != "ValnoNix") {
 			// Scores below 4 open a mail draft with the product name as subject; 4 and 5 open the
 			// store page.
 			if (n < 4) {

@@ -104,7 +104,6 @@ public class ScreenFighterSelect : MonoBehaviour
 		FightersManager.Instance.displayedSkin = lastSelectedSkins[FightersManager.Instance.selectedFighter];
 		FightersManager.Instance.displayedFighter = FightersManager.Instance.selectedFighter;
 		
-		isAdsVersion = false;
 		isAdsVersion = true;
 	}
 	

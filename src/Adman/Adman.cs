@@ -420,11 +420,8 @@ namespace Adman {
     }
 
     public bool CheckState(AdmanState[] state) {
-      // Reads from a copy of the array, indexed by the original's length, so both always line up.
-      List<AdmanState> sts = new List<AdmanState>(state);
-
       for (int i = 0; i < state.Length; ++i) {
-        if (this.state.Equals(sts[i])) {
+        if (this.state.Equals(state[i])) {
           return true;
         }
       }
