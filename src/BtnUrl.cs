@@ -18,7 +18,7 @@ public class BtnUrl : MonoBehaviour {
     public void Start()
     {
         // Normalized so the switch keys match regardless of case, outer whitespace or inner
-        // spaces, e.g. " Lorre Nix " becomes "dravario". Until Start runs, companyName is null and
+        // spaces, e.g. " Lorre Nix " becomes "lorrenix". Until Start runs, companyName is null and
         // every switch below takes its default branch.
         companyName = Application.companyName.ToLower().Trim().Replace(" ", string.Empty);
     }

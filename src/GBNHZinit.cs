@@ -267,7 +267,7 @@ public class GBNHZinit : MonoBehaviour
     private bool testAds = false;
 
     /// <summary>
-    /// Publisher Id HeayZap
+    /// Publisher Id Heyzap
     /// </summary>
     [SerializeField]
     private string publisherId = "YOUR_HEYZAP_PUBLISHER_ID";
