@@ -13,7 +13,7 @@ using UnityEngine.UI;
 using Xunit;
 using static TestSupport;
 
-// One test a job (DESIGN section 1) through the host's scene, then BattleManager's and MainManager's battle rules.
+// One test a job through the host's scene, then BattleManager's and MainManager's battle rules.
 public class JobTests : IClassFixture<WebServer>
 {
 	static string R(string command) { return Host.Run(command); }
@@ -56,7 +56,7 @@ public class JobTests : IClassFixture<WebServer>
 	// Frames until done, at most the given seconds of game time (a battle waits for no network).
 	static bool Wait(Func<bool> done, float seconds = 6)
 	{
-		for (int i = (int)(seconds * 30); i > 0 && !done(); i--) Engine.Frame(1 / 30f);
+		for (int i = (int)(seconds * 30); i > 0 && !done(); i--) Engine.Frame(Host.Step);
 		return done();
 	}
 
@@ -87,7 +87,7 @@ public class JobTests : IClassFixture<WebServer>
 	static void NextRound(int round) { Assert.True(Wait(() => MM.currentRound == round && RoundOn())); }
 
 	[Fact] // Loading canvas (text cycling) while the cloud holds the books, then the shipped balance; from the cloud both books; menu, fighter, music.
-	public void J01_StartUp()
+	public void StartUp()
 	{
 		Clean();
 		var hold = new TcpListener(IPAddress.Loopback, 0);
@@ -111,7 +111,7 @@ public class JobTests : IClassFixture<WebServer>
 	}
 
 	[Fact] // Browse every fighter with a blink, accept one: owned, selected, saved, then the shop; a later start skips the screen.
-	public void J02_FirstLaunch()
+	public void FirstLaunch()
 	{
 		Start();
 		R("click Start");
@@ -143,7 +143,7 @@ public class JobTests : IClassFixture<WebServer>
 	}
 
 	[Fact] // Browse playable fighters only, hire with enough money (else the no-money panel), select one; back in the shop the selected one is shown.
-	public void J03_FightersTab()
+	public void FightersTab()
 	{
 		Shop();
 		R("click NextFighter");
@@ -170,7 +170,7 @@ public class JobTests : IClassFixture<WebServer>
 	}
 
 	[Fact] // An upgrade costs the table's price for the current level, raises the stat, stops at 10; stats and money are kept for a later start.
-	public void J04_StatsTab()
+	public void StatsTab()
 	{
 		Shop();
 		R("click TabStats");
@@ -189,7 +189,7 @@ public class JobTests : IClassFixture<WebServer>
 	}
 
 	[Fact] // Browse skins on the model, buy one (saved and selected), too little money opens the panel, select an owned skin.
-	public void J05_SkinsTab()
+	public void SkinsTab()
 	{
 		Shop();
 		R("click TabSkins");
@@ -212,7 +212,7 @@ public class JobTests : IClassFixture<WebServer>
 	}
 
 	[Fact] // Browse arenas, a locked one is bought (or the no-money panel), an owned one leads on and is the battle's arena.
-	public void J06_Arenas()
+	public void Arenas()
 	{
 		Shop();
 		R("click ToArena");
@@ -232,7 +232,7 @@ public class JobTests : IClassFixture<WebServer>
 	}
 
 	[Fact] // An opponent is shown, the recommended level marked, levels above the maximum locked; the level sets the opponent's stats.
-	public void J07_Difficulty()
+	public void Difficulty()
 	{
 		Shop();
 		PlayerPrefs.SetInt("MaxDifficulty", 3);
@@ -253,7 +253,7 @@ public class JobTests : IClassFixture<WebServer>
 	}
 
 	[Fact] // Intro, ready alert, tutorial with time stopped, fight alert; stance, attacks, block and stamina; the AI follows its table.
-	public void J08_Battle()
+	public void Battle()
 	{
 		Shop();
 		R("click ToArena");
@@ -293,7 +293,7 @@ public class JobTests : IClassFixture<WebServer>
 	}
 
 	[Fact] // Two won rounds: the win screen, its reward credited, the next level unlocked; Replay starts a new battle, Menu leaves it.
-	public void J09_BattleEnd()
+	public void BattleEnd()
 	{
 		Fight();
 		int money = MM.money;
@@ -321,7 +321,7 @@ public class JobTests : IClassFixture<WebServer>
 	}
 
 	[Fact] // The pause panel stops time and shows the links; every third pause shows an ad and time stays stopped; Replay and Menu from the panel.
-	public void J10_Pause()
+	public void Pause()
 	{
 		Fight();
 		PlayerPrefs.SetInt("Adspause", 1);
@@ -345,7 +345,7 @@ public class JobTests : IClassFixture<WebServer>
 	}
 
 	[Fact] // Books without YouTube and rewards: those hidden, the others shown; the interval ad comes after its delay with time and sound paused.
-	public void J11_Interstitials()
+	public void Interstitials()
 	{
 		string dir = Directory.CreateTempSubdirectory("www").FullName, cloud = Path.Combine(Repo, "stubs", "www", "cloud");
 		Directory.CreateDirectory(Path.Combine(dir, "cloud"));
@@ -373,7 +373,7 @@ public class JobTests : IClassFixture<WebServer>
 	}
 
 	[Fact] // Too little money: the panel's reward button loads and shows the ad, the sheet's coins are credited, the panel closes.
-	public void J12_RewardedAd()
+	public void RewardedAd()
 	{
 		Shop();
 		R("click NextFighter");
@@ -393,7 +393,7 @@ public class JobTests : IClassFixture<WebServer>
 	}
 
 	[Fact] // The brand's links: policy, store, more games, YouTube; stars below 4 write a mail, from 4 open the store.
-	public void J13_Links()
+	public void Links()
 	{
 		Start();
 		Assert.Contains("OpenURL: https://privacy.example/duel\n", R("click Policy"));
@@ -406,7 +406,7 @@ public class JobTests : IClassFixture<WebServer>
 	}
 
 	[Fact] // The screens' navigation events reach the analytics stand-in, the adapter's with its postfix.
-	public void J14_Analytics()
+	public void Analytics()
 	{
 		Start();
 		Assert.Contains("Analytics: Start Game_Free\n", R("click Start"));
@@ -419,7 +419,7 @@ public class JobTests : IClassFixture<WebServer>
 	}
 
 	[Fact] // Menu music loops until the battle's music replaces it; hits and deaths sound through the pool; the menu music returns.
-	public void J15_Sound()
+	public void Sound()
 	{
 		Fight();
 		var music = Sources().Single(s => s.isPlaying);
@@ -437,7 +437,7 @@ public class JobTests : IClassFixture<WebServer>
 	}
 
 	[Fact] // Listeners added and removed by name; CLOUD_LOADED is triggered once the books are read; a name without listeners does nothing.
-	public void J16_EventManager()
+	public void EventManager()
 	{
 		Clean();
 		int a = 0, b = 0;
@@ -456,7 +456,7 @@ public class JobTests : IClassFixture<WebServer>
 	}
 
 	[Fact] // Each screen helper doing its part where the scene places it, from the menu through a battle.
-	public void J17_ScreenHelpers()
+	public void ScreenHelpers()
 	{
 		Start();
 		var title = Find("Title").GetComponent<Text>();
@@ -522,7 +522,7 @@ public class JobTests : IClassFixture<WebServer>
 	}
 
 	[Fact] // The ads test screen: status lines and the cloud's "characters" rows; Restart builds the scene again.
-	public void J18_TestAds()
+	public void AdsTestScreen()
 	{
 		Start(scene: "testads");
 		Assert.True(Until(() => !On("LoadingPanel") && T("CharText").Contains("Clara")));
@@ -542,7 +542,7 @@ public class JobTests : IClassFixture<WebServer>
 	}
 
 	[Fact] // The audio ad: prepared from the ad server, banner shown, play, pause, resume, rewind, completion, stop; tracking sent; the banner opens the link.
-	public void J19_AudioAd()
+	public void AudioAd()
 	{
 		Start(scene: "adman");
 		var demo = UnityEngine.Object.FindObjectOfType<AdmanDemo>();
@@ -574,13 +574,13 @@ public class JobTests : IClassFixture<WebServer>
 	}
 
 	[Fact] // Outside Android the SDK's start fails and the failure is logged.
-	public void J20_OneAudience()
+	public void OneAudience()
 	{
 		Assert.Contains("System.Exception: AndroidJavaClass com.oneaudience.unity.OneAudienceUnityManager exists only on Android", Start());
 	}
 
 	[Fact] // A model for every usable character and each of its skins, one shown at a time.
-	public void J21_MenuFighters()
+	public void MenuFighterModels()
 	{
 		Start();
 		var models = MenuFighters.Instance.transform.Cast<Transform>().Select(t => t.name.Replace("(Clone)", ""));

@@ -326,7 +326,7 @@ public class RulesTests : IClassFixture<WebServer>
 		var u = new GameObject("stance").AddComponent<StanceAnimationUtility>();
 		u.agentPrefab = agent;
 		u.secToChangeStance = 1;
-		Frames(1 / 30f);
+		Frames(Host.Step);
 		var a = new GameObject("a").AddComponent<Animator>();
 		var b = new GameObject("b").AddComponent<Animator>();
 		Assert.False(u.SwitchToStance(a, StanceType.None));

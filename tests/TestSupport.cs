@@ -30,13 +30,13 @@ public static class TestSupport
 			else if (!f.IsInitOnly) f.SetValue(null, v);
 	}
 
-	public static void Frames(float seconds, float dt = 1 / 30f)
+	public static void Frames(float seconds, float dt = Host.Step)
 	{
 		for (int i = (int)Math.Round(seconds / dt); i > 0; i--) Engine.Frame(dt);
 	}
 
 	// Runs frames until done (network answers arrive in wall-clock time), at most 10 s.
-	public static bool Until(Func<bool> done, float dt = 1 / 30f)
+	public static bool Until(Func<bool> done, float dt = Host.Step)
 	{
 		for (var w = Stopwatch.StartNew(); !done() && w.Elapsed.TotalSeconds < 10; Thread.Sleep(2)) Engine.Frame(dt);
 		return done();
