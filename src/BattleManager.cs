@@ -479,30 +479,30 @@ public class BattleManager : MonoBehaviour
 	/// Passing true makes the buttons interactable and false disables them; the button given as
 	/// except keeps its state. Any disable stops the timed unlock coroutine.
 	/// </summary>
-	void SetAllButtonsLockState(bool isLocked, Button except = null)
+	void SetAllButtonsLockState(bool unlocked, Button except = null)
 	{
-		if (!isLocked && lockerButtons != null)
+		if (!unlocked && lockerButtons != null)
 		{
 			StopCoroutine(lockerButtons);
 		}
 
 		if (btnStanceUpper != except)
-			btnStanceUpper.interactable = isLocked;
+			btnStanceUpper.interactable = unlocked;
 
 		if (btnStanceNormal != except)
-			btnStanceNormal.interactable = isLocked;
+			btnStanceNormal.interactable = unlocked;
 
 		if (btnStanceLower != except)
-			btnStanceLower.interactable = isLocked;
+			btnStanceLower.interactable = unlocked;
 
 		if (btnAttackHeavy != except)
-			btnAttackHeavy.interactable = isLocked;
+			btnAttackHeavy.interactable = unlocked;
 
 		if (btnAttackStandart != except)
-			btnAttackStandart.interactable = isLocked;
+			btnAttackStandart.interactable = unlocked;
 
 		if (btnBlock != except)
-			btnBlock.interactable = isLocked;
+			btnBlock.interactable = unlocked;
 	}
     
 	void Update()

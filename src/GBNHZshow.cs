@@ -32,7 +32,7 @@ public class GBNHZshow : MonoBehaviour
     /// <summary>
     /// Created once and reused so each new instance installs the same listener.
     /// </summary>
-    static HZInterstitialAd.AdDisplayListener dr;
+    static HZInterstitialAd.AdDisplayListener displayListener;
 
     #region Instance
     static GBNHZshow instance;
@@ -92,9 +92,9 @@ public class GBNHZshow : MonoBehaviour
     {
         // The listener is created only once, but every Awake registers it again, replacing
         // whatever listener was set before.
-        if (dr == null)
+        if (displayListener == null)
         {
-            dr = new HZInterstitialAd.AdDisplayListener(
+            displayListener = new HZInterstitialAd.AdDisplayListener(
        (string adState, string adTag) =>
        {
            if (adState.Equals("show")) { GBNHZshow.PauseOn(); GBNHZshow.WriteToConsole("Ads Show"); }
@@ -109,7 +109,7 @@ public class GBNHZshow : MonoBehaviour
      );
         }
 
-        HZInterstitialAd.SetDisplayListener(dr);
+        HZInterstitialAd.SetDisplayListener(displayListener);
     }
 
     void Start()

@@ -38,7 +38,7 @@ public class GBNHZshowReward : MonoBehaviour
     {
         // Each instance replaces the global incentivized listener; the reward goes to the most
         // recent one.
-        HZIncentivizedAd.AdDisplayListener dr = new HZIncentivizedAd.AdDisplayListener((string adState, string adTag) =>
+        HZIncentivizedAd.AdDisplayListener displayListener = new HZIncentivizedAd.AdDisplayListener((string adState, string adTag) =>
         {
             if (adState.Equals("show")) { PauseOn(); }
             // The reward is granted only when the video was watched to the end.
@@ -52,7 +52,7 @@ public class GBNHZshowReward : MonoBehaviour
             if (adState.Equals("audio_finished")) { }
 
         });
-        HZIncentivizedAd.SetDisplayListener(dr);
+        HZIncentivizedAd.SetDisplayListener(displayListener);
     }
 
     void PauseOn()
